@@ -19,15 +19,15 @@ namespace BridgeIngenicoPos
       NativeLibrary.Load(!Environment.Is64BitProcess ? Path.Combine(path!, "IAE17.dll") : Path.Combine(path!, "IAE17.dll"));
     }
 
-		public string getCurrentDir()
+		public async Task<object> getCurrentDir(dynamic input)
 		{
 			return Path.GetDirectoryName(Environment.CurrentDirectory);		
 		}
-		public string getCurrentDirAssembly()
+		public async Task<object> getCurrentDirAssembly(dynamic input)
 		{
 			return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);		
 		}
-		public string getStartupPath()
+		public async Task<object> getStartupPath(dynamic input)
 		{
 			return Path.GetDirectoryName(Process.GetCurrentProcess().MainModule?.FileName);		
 		}
