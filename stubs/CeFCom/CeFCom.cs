@@ -28,6 +28,7 @@ namespace Custom.CeFCom
         private const int NoAnswer = -100;
 
         private TcpClient client;
+        private Encoding encoding;
         private StreamReader reader;
 
         public ProtocolTypeEnum CurrentProtocol { get; set; }
@@ -44,7 +45,8 @@ namespace Custom.CeFCom
             try
             {
                 client = new TcpClient(ipAddress, port);
-                reader = new StreamReader(client.GetStream(), TextEncoding());
+                encoding = TextEncoding();
+                reader = new StreamReader(client.GetStream(), encoding);
                 return 0;
             }
             catch (SocketException)
@@ -55,7 +57,7 @@ namespace Custom.CeFCom
 
         public int CEFWrite(string cmd)
         {
-            byte[] bytes = TextEncoding().GetBytes(cmd + "\n");
+            byte[] bytes = encoding.GetBytes(cmd + "\n");
             client.GetStream().Write(bytes, 0, bytes.Length);
             return 0;
         }
