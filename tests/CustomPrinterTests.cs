@@ -115,6 +115,8 @@ namespace Tests
         [InlineData("<printerFiscalReceipt><printBarCodeTrailer codeType='5' hRIPosition='1' code='12345'/></printerFiscalReceipt>", "3025051300512345")]
         [InlineData("<printerFiscalReceipt><beginRtDocAnnulment docRefZ='0012' docRefNumber='0034' docDate='13122026'/></printerFiscalReceipt>", "7101A00120034131220268,7101A00120034131220261")]
         [InlineData("<printerNotFiscal><beginNotFiscal/><printNormal font='1' data='TEXT'/><endNotFiscal/></printerNotFiscal>", "400110000000000,4002,4003305 TEXT,4004,3013")]
+        [InlineData("<printerFiscalReceipt><printRecMessage messageType='1' message='ROOM {12}'/></printerFiscalReceipt>", "3002109ROOM {12}")]
+        [InlineData("<printerNotFiscal><printNormal font='1' data='ROOM {12}'/></printerNotFiscal>", "4003310 ROOM {12}")]
         [InlineData("<printerCommand><displayText data='1062HELLO'/><other data='1063'/></printerCommand>", "1062HELLO")]
         public void ConvertXmlCommands_FollowsThePrinterRules(string xml, string commands)
         {

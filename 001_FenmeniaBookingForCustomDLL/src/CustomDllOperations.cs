@@ -37,6 +37,7 @@ namespace Fenmenia.BookingFor.CustomDLL
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
                 finally
                 {

@@ -130,7 +130,7 @@ namespace BridgeIngenicoPos
     }
 
     /// <summary>
-    /// Declared without fixed-size marshalling attributes, unlike TECRData, yet passed by value to
+    /// Declared without fixed-size marshalling attributes, unlike TECRData, yet passed by ref to
     /// IAE17_SelectTID.
     /// </summary>
     public struct TECREvolutoData

@@ -70,36 +70,37 @@ namespace BridgeIngenicoPos
         public static extern int IAE17_Closure(ref TECRData ECRData, ref TPOSData POSData);
 
         /// <summary>
-        /// This and the imports below take the structs by value, so any result the library writes
-        /// into TPOSData never reaches the caller. Change to ref if outputs must be read.
+        /// This and the imports below take the structs by ref, as the ones above do, so the results
+        /// the library writes into POSData reach the caller. Only the by-value overloads of
+        /// IAE17_StatoPos and IAE17_StatoPosEvolutoA marshal the structs in only.
         /// </summary>
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_Void(TECRData ECRData, TPOSData POSData);
+        public static extern int IAE17_Void(ref TECRData ECRData, ref TPOSData POSData);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_Preauthorization(TECRData ECRData, TPOSData POSData);
+        public static extern int IAE17_Preauthorization(ref TECRData ECRData, ref TPOSData POSData);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_PreauthorizationInt(TECRData ECRData, TPOSData POSData);
+        public static extern int IAE17_PreauthorizationInt(ref TECRData ECRData, ref TPOSData POSData);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_PreauthorizationClose(TECRData ECRData, TPOSData POSData);
+        public static extern int IAE17_PreauthorizationClose(ref TECRData ECRData, ref TPOSData POSData);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_PaymentExt(TECRData ECRData, TPOSData POSData);
+        public static extern int IAE17_PaymentExt(ref TECRData ECRData, ref TPOSData POSData);
 
         /// <summary>
         /// Both ticket flags are passed as 16-bit shorts, and the metadata buffer's declared
         /// maximum size travels with it as an unsigned 32-bit value.
         /// </summary>
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_PaymentExtMetadata(TECRData ECRData, TPOSData POSData, short DirectPrintTicketOK, short DirectPrintTicketKO, string XMLTicketMetadata, uint XMLTicketMetadataMaxSize);
+        public static extern int IAE17_PaymentExtMetadata(ref TECRData ECRData, ref TPOSData POSData, short DirectPrintTicketOK, short DirectPrintTicketKO, StringBuilder XMLTicketMetadata, uint XMLTicketMetadataMaxSize);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_Status(TECRData ECRData, TPOSData POSData);
+        public static extern int IAE17_Status(ref TECRData ECRData, ref TPOSData POSData);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_Dll(TECRData ECRData, TPOSData POSData);
+        public static extern int IAE17_Dll(ref TECRData ECRData, ref TPOSData POSData);
 
         /// <summary>
         /// Same native entry as the ref overload above, told apart only by how the arguments are
@@ -109,31 +110,31 @@ namespace BridgeIngenicoPos
         public static extern int IAE17_StatoPos(TECRData ECRData, TPOSData POSData);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_LastResult(TECRData ECRData, TPOSData POSData);
+        public static extern int IAE17_LastResult(ref TECRData ECRData, ref TPOSData POSData);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_VoidR(TECRData ECRData, TPOSData POSData);
+        public static extern int IAE17_VoidR(ref TECRData ECRData, ref TPOSData POSData);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_LetturaCarta(TECRData ECRData, TPOSData POSData);
+        public static extern int IAE17_LetturaCarta(ref TECRData ECRData, ref TPOSData POSData);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
         public static extern int IAE17_StatoPosEvolutoA(TECRData ECRData, TPOSEvolutoData POSData);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_StatoPosEvolutoB(TECRData ECRData, TPOSEvolutoData POSData);
+        public static extern int IAE17_StatoPosEvolutoB(ref TECRData ECRData, ref TPOSEvolutoData POSData);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_SelectTID(TECREvolutoData ECRData, TPOSEvolutoData POSData);
+        public static extern int IAE17_SelectTID(ref TECREvolutoData ECRData, ref TPOSEvolutoData POSData);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_TerminalBalanceEvoluto(TECRData ECRData, TPOSEvolutoData POSData);
+        public static extern int IAE17_TerminalBalanceEvoluto(ref TECRData ECRData, ref TPOSEvolutoData POSData);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_PaymentContractData(TECRData ECRData, TPOSData POSData);
+        public static extern int IAE17_PaymentContractData(ref TECRData ECRData, ref TPOSData POSData);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_PaymentExtendedPDF(TECRData ECRData, TPOSData POSData, TPdfTicket PDFTicket);
+        public static extern int IAE17_PaymentExtendedPDF(ref TECRData ECRData, ref TPOSData POSData, TPdfTicket PDFTicket);
 
         /// <summary>
         /// Each output byte array is paired with its length. Passing a size larger than the array
@@ -143,16 +144,16 @@ namespace BridgeIngenicoPos
         public static extern int IAE17_Lettura_CF_CNS_Ex(TECRData ECRData, byte[] Name, UInt32 NameSize, byte[] BirthDate, UInt32 BirthDateSize, byte[] CF, UInt32 CFSize);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_Base64decode(string bufplain, string bufcoded);
+        public static extern int IAE17_Base64decode(StringBuilder bufplain, string bufcoded);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_Base64encode(string encoded, string str, int len);
+        public static extern int IAE17_Base64encode(StringBuilder encoded, string str, int len);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_PrintTicket(TECRPRNData ECRData, TPOSData POSData);
+        public static extern int IAE17_PrintTicket(ref TECRPRNData ECRData, ref TPOSData POSData);
 
         [DllImport("IAE17.DLL", CallingConvention = CallingConvention.StdCall)]
-        public static extern int IAE17_PagobancomatRead(TECRData ECRData, TPOSData POSData);
+        public static extern int IAE17_PagobancomatRead(ref TECRData ECRData, ref TPOSData POSData);
 
         /// <summary>
         /// XML entry points exchange raw byte buffers plus explicit sizes instead of structs. Each

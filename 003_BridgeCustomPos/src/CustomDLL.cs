@@ -121,7 +121,7 @@ namespace BridgeCustomPos
                                 // skipped.
                                 if (string.IsNullOrWhiteSpace(command))
                                     continue;
-                                commands.Add(string.Format(command));
+                                commands.Add(command);
                                 break;
 
                             case "printRecItem":
@@ -208,7 +208,7 @@ namespace BridgeCustomPos
                                 normalCommand = string.Format("4003{0}{1}{2}", 3, cleanedData.Length.ToString().PadLeft(2, '0'), cleanedData);
                                 if (string.IsNullOrWhiteSpace(normalCommand))
                                     continue;
-                                commands.Add(string.Format(normalCommand));
+                                commands.Add(normalCommand);
                                 break;
 
                             // The close command is followed by 3013.
@@ -246,7 +246,7 @@ namespace BridgeCustomPos
 
                 int responseStatus = 0;
 
-                cmds = conn.cmd.Trim();
+                cmds = !string.IsNullOrWhiteSpace(conn.cmd) ? conn.cmd.Trim() : "";
 
                 if (cmds != null && cmds.StartsWith("<?xml"))
                 {
