@@ -6,9 +6,8 @@ const edge = require('edge-js');
 
 const [typeName, methodName, payload = '{}'] = process.argv.slice(2);
 const assembly = typeName.split('.')[0];
-const folder = { BridgeIngenicoPos: '002_BridgeIngenicoPos', BridgeCustomPos: '003_BridgeCustomPos' }[assembly];
 const method = edge.func({
-  assemblyFile: path.join(__dirname, '..', folder, 'bin', 'Debug', 'net10.0', assembly + '.dll'),
+  assemblyFile: path.join(__dirname, '..', assembly, 'bin', 'Debug', 'net10.0', assembly + '.dll'),
   typeName,
   methodName,
 });

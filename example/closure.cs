@@ -1,6 +1,6 @@
 // Sends the daily closure through the closure library, as a .NET program that uses it does:
 //   dotnet run example/closure.cs -- 127.0.0.1 9100
-#:project ../001_FenmeniaBookingForCustomDLL/Fenmenia.BookingFor.CustomDLL.csproj
+#:project ../Fenmenia.BookingFor.CustomDLL/Fenmenia.BookingFor.CustomDLL.csproj
 
 using Fenmenia.BookingFor.CustomDLL;
 

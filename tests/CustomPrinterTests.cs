@@ -10,7 +10,7 @@ using Fenmenia.BookingFor.CustomDLL;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-// The IAE17 driver keeps its settings between calls and J1 reads the console, so tests run one at a time.
+// The IAE17 driver keeps its settings between calls and the closure test reads the console, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Tests
