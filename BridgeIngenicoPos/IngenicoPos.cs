@@ -15,8 +15,8 @@ namespace BridgeIngenicoPos
     {
       var path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
       // Loads the driver from the directory of this assembly rather than the working directory, so
-      // the host's current directory does not matter. Both branches name the same file.
-      NativeLibrary.Load(!Environment.Is64BitProcess ? Path.Combine(path!, "IAE17.dll") : Path.Combine(path!, "IAE17.dll"));
+      // the host's current directory does not matter.
+      NativeLibrary.Load(Path.Combine(path!, "IAE17.dll"));
     }
 
 		public async Task<object> getCurrentDir(dynamic input)
@@ -71,13 +71,13 @@ namespace BridgeIngenicoPos
       InitConnection(IPAddress, Port);
 
       var TECRData = new TECRData();
-      var TPOSData = new TPOSEvolutoData();
+      var TPOSEvoluto = new TPOSEvolutoData();
 
-      var iResult = IngenicoPosBaseHelpers.IAE17_StatoPosEvolutoA(ref TECRData, ref TPOSData);
+      var iResult = IngenicoPosBaseHelpers.IAE17_StatoPosEvolutoA(ref TECRData, ref TPOSEvoluto);
 
       IngenicoPosBaseHelpers.IAE17_Free();
 
-      var resultJson = JsonConvert.SerializeObject(TPOSData);
+      var resultJson = JsonConvert.SerializeObject(TPOSEvoluto);
 
       return new TransactionResponse(iResult, resultJson);
     }
@@ -106,22 +106,22 @@ namespace BridgeIngenicoPos
     {
       // Round-trips the dynamic argument through JSON to map it onto CustomConnection; fields
       // missing from the input stay null or 0.
-      CustomConnection z = JsonConvert.DeserializeObject<CustomConnection>(JsonConvert.SerializeObject(data));
+      CustomConnection conn = JsonConvert.DeserializeObject<CustomConnection>(JsonConvert.SerializeObject(data));
       // The cmd field carries the amount for a payment.
-      return SendPayment(z.ipAddress, z.port, z.cmd);
+      return SendPayment(conn.ipAddress, conn.port, conn.cmd);
     }
 
     public async Task<object> SendCommandStatus(dynamic data)
     {
-      CustomConnection z = JsonConvert.DeserializeObject<CustomConnection>(JsonConvert.SerializeObject(data));
+      CustomConnection conn = JsonConvert.DeserializeObject<CustomConnection>(JsonConvert.SerializeObject(data));
       // The cmd field is passed as TerminalId, which the status call never reads.
-      return SendStatus(z.ipAddress, z.port, z.cmd);
+      return SendStatus(conn.ipAddress, conn.port, conn.cmd);
     }
 
     public async Task<object> SendCommandTerminalBalance(dynamic data)
     {
-      CustomConnection z = JsonConvert.DeserializeObject<CustomConnection>(JsonConvert.SerializeObject(data));
-      return SendTerminalBalance(z.ipAddress, z.port, z.cmd);
+      CustomConnection conn = JsonConvert.DeserializeObject<CustomConnection>(JsonConvert.SerializeObject(data));
+      return SendTerminalBalance(conn.ipAddress, conn.port, conn.cmd);
     }
 
     private static void InitConnection(string IPAddress, int Port)
