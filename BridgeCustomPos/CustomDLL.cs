@@ -33,7 +33,7 @@ namespace BridgeCustomPos
 
                 // Serialising and then deserialising copies a dynamic object of any shape into the
                 // typed connection; members without a matching name are left null or zero.
-                CustomConnection conn = JsonConvert.DeserializeObject<CustomConnection>(JsonConvert.SerializeObject((object)data));
+                CustomConnection conn = JsonConvert.DeserializeObject<CustomConnection>(JsonConvert.SerializeObject(data));
 
                 int responseStatus = 0;
 
@@ -43,15 +43,11 @@ namespace BridgeCustomPos
                 {
                     // returnValues holds one reply per command, in the order the commands were
                     // sent.
-                    var returnValue = new { returnValues = SendMultiCommand(conn.ipAddress, conn.port, ConvertXmlCommands(cmds), out responseStatus), responseStatus };
-
-                    return returnValue;
+                    return new { returnValues = SendMultiCommand(conn.ipAddress, conn.port, ConvertXmlCommands(cmds), out responseStatus), responseStatus };
                 }
                 else
                 {
-                    var returnValue = new { returnValue = SendCommand(conn.ipAddress, conn.port, cmds, out responseStatus), responseStatus };
-
-                    return returnValue;
+                    return new { returnValue = SendCommand(conn.ipAddress, conn.port, cmds, out responseStatus), responseStatus };
                 }
             }
             catch (Exception)
@@ -70,10 +66,9 @@ namespace BridgeCustomPos
             try
             {
 
-                CustomConnection conn = JsonConvert.DeserializeObject<CustomConnection>(JsonConvert.SerializeObject((object)data));
+                CustomConnection conn = JsonConvert.DeserializeObject<CustomConnection>(JsonConvert.SerializeObject(data));
 
-                object returnValue = CustomDLL.SendSimpleClosure(conn.ipAddress, conn.port);
-                return returnValue;
+                return SendSimpleClosure(conn.ipAddress, conn.port);
             }
             catch (Exception)
             {
@@ -125,19 +120,17 @@ namespace BridgeCustomPos
                                 break;
 
                             case "printRecItem":
-                                string itemCommand = "";
                                 // Quantity is divided by 1000 with integer division, so 2500
                                 // becomes 2 and then "000002". A price of "150.00" loses its ".00"
                                 // and is padded to "000000150". A description of 100 or more
                                 // characters overflows the two-digit length field.
-                                itemCommand = string.Format("3301{0}{1}000{2}{3}{4}{5}{6}", "1", (int.Parse(element.Attribute("quantity").Value) / 1000).ToString().PadLeft(6, '0'), element.Attribute("department").Value.PadLeft(3, '0'), element.Attribute("description").Value.Length.ToString().PadLeft(2, '0'), element.Attribute("description").Value, element.Attribute("unitPrice").Value.Replace(".00", "").PadLeft(9, '0'), "00");
+                                string itemCommand = string.Format("3301{0}{1}000{2}{3}{4}{5}{6}", "1", (int.Parse(element.Attribute("quantity").Value) / 1000).ToString().PadLeft(6, '0'), element.Attribute("department").Value.PadLeft(3, '0'), element.Attribute("description").Value.Length.ToString().PadLeft(2, '0'), element.Attribute("description").Value, element.Attribute("unitPrice").Value.Replace(".00", "").PadLeft(9, '0'), "00");
                                 commands.Add(itemCommand);
                                 break;
                             case "printRecTotal":
-                                string paymentCommand = "";
                                 // "12.50" keeps its decimal point, since only the exact text ".00"
                                 // is removed.
-                                paymentCommand = string.Format("3007{0}{1}{2}{3}{4}",
+                                string paymentCommand = string.Format("3007{0}{1}{2}{3}{4}",
                                     element.Attribute("paymentType").Value.PadLeft(2, '0'),
                                     "00",
                                     element.Attribute("description").Value.Length.ToString().PadLeft(2, '0'),
@@ -152,8 +145,7 @@ namespace BridgeCustomPos
                                 commands.Add("3013");
                                 break;
                             case "printBarCodeTrailer":
-                                string barcodeCMD = "";
-                                barcodeCMD = string.Format("3025{0}{1}{2}{3}{4}",
+                                string barcodeCMD = string.Format("3025{0}{1}{2}{3}{4}",
                                     element.Attribute("codeType").Value.PadLeft(2, '0'),
                                     element.Attribute("hRIPosition").Value,
                                     "3",
@@ -166,21 +158,20 @@ namespace BridgeCustomPos
                             // Two commands with the same references are sent, ending in 8 and then
                             // in 1, and they keep that order.
                             case "beginRtDocAnnulment":
-                                string ReportZ = "";
-                                ReportZ = string.Format("7101A{0}{1}{2}8",
+                                string annulmentCommand = string.Format("7101A{0}{1}{2}8",
                                     element.Attribute("docRefZ").Value,
                                     element.Attribute("docRefNumber").Value,
                                     element.Attribute("docDate").Value
                                     );
 
-                                commands.Add(ReportZ);
+                                commands.Add(annulmentCommand);
 
-                                ReportZ = string.Format("7101A{0}{1}{2}1",
+                                annulmentCommand = string.Format("7101A{0}{1}{2}1",
                                                                    element.Attribute("docRefZ").Value,
                                                                    element.Attribute("docRefNumber").Value,
                                                                    element.Attribute("docDate").Value
                                                                    );
-                                commands.Add(ReportZ);
+                                commands.Add(annulmentCommand);
                                 break;
 
                         }
@@ -199,13 +190,10 @@ namespace BridgeCustomPos
                                 commands.Add("4002");
                                 break;
                             case "printNormal":
-                                string normalCommand = "";
-                                var font = element.Attribute("font");
                                 // Up to 42 characters of data are kept after a leading space, so
-                                // the length field ranges from 01 to 43. The font attribute is
-                                // read here but never used.
+                                // the length field ranges from 01 to 43.
                                 var cleanedData = " " + element.Attribute("data").Value.Substring(0, Math.Min(element.Attribute("data").Value.Length, 42));
-                                normalCommand = string.Format("4003{0}{1}{2}", 3, cleanedData.Length.ToString().PadLeft(2, '0'), cleanedData);
+                                string normalCommand = string.Format("4003{0}{1}{2}", 3, cleanedData.Length.ToString().PadLeft(2, '0'), cleanedData);
                                 if (string.IsNullOrWhiteSpace(normalCommand))
                                     continue;
                                 commands.Add(normalCommand);
@@ -226,8 +214,7 @@ namespace BridgeCustomPos
                         {
                             // The data attribute is passed through to the printer exactly as
                             // written.
-                            string command = element.Attribute("data").Value;
-                            commands.Add(command);
+                            commands.Add(element.Attribute("data").Value);
                         }
                     }
                     return commands.ToArray();
@@ -242,7 +229,7 @@ namespace BridgeCustomPos
             {
                 string cmds = null;
 
-                CustomConnection conn = JsonConvert.DeserializeObject<CustomConnection>(JsonConvert.SerializeObject((object)data));
+                CustomConnection conn = JsonConvert.DeserializeObject<CustomConnection>(JsonConvert.SerializeObject(data));
 
                 int responseStatus = 0;
 
@@ -250,15 +237,11 @@ namespace BridgeCustomPos
 
                 if (cmds != null && cmds.StartsWith("<?xml"))
                 {
-                    var returnValue = new { returnValues = SendMultiCommand(conn.ipAddress, conn.port, ConvertXmlCommands(cmds), out responseStatus), responseStatus };
-
-                    return returnValue;
+                    return new { returnValues = SendMultiCommand(conn.ipAddress, conn.port, ConvertXmlCommands(cmds), out responseStatus), responseStatus };
                 }
                 else
                 {
-                    var returnValue = new { returnValue = SendCommand(conn.ipAddress, conn.port, cmds, out responseStatus), responseStatus };
-
-                    return returnValue;
+                    return new { returnValue = SendCommand(conn.ipAddress, conn.port, cmds, out responseStatus), responseStatus };
                 }
             }
             catch (Exception)
@@ -289,10 +272,9 @@ namespace BridgeCustomPos
 
                     foreach (string cmd in cmds)
                     {
-                        string pszArgOut = "";
-                        int ackResult = cefComm.CEFWrite(cmd);
+                        cefComm.CEFWrite(cmd);
                         // Each read waits up to 300000 ms, which is five minutes, per command.
-                        responseStatus = cefComm.CEFRead(cmd, out pszArgOut, 300000);
+                        responseStatus = cefComm.CEFRead(cmd, out string pszArgOut, 300000);
                         retVals.Add(pszArgOut);
                     }
 

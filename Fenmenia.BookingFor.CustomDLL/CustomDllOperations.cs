@@ -25,13 +25,11 @@ namespace Fenmenia.BookingFor.CustomDLL
             {
                 try
                 {
-                    string responseStr = string.Empty;
-
                     // Starts the closure operation
                     ce.CEFWrite(CodeCommand);
 
                     // Reads the closure response
-                    Console.WriteLine("RESPONSE:" + ce.CEFRead(CodeCommand, out responseStr, 300000).ToString());
+                    Console.WriteLine("RESPONSE:" + ce.CEFRead(CodeCommand, out string responseStr, 300000).ToString());
 
 
                 }
